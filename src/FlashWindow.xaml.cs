@@ -1,4 +1,3 @@
-using FlashAnzanKyogi.Models;
 using FlashAnzanKyogi.Views;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,4 +1,3 @@
-using FlashAnzanKyogi.ViewModels;
 using System;
 using System.Printing;
 using System.Windows;

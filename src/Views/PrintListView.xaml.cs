@@ -1,4 +1,3 @@
-using FlashAnzanKyogi.Controls;
 using System;
 using System.Collections.Generic;
 using System.Linq;

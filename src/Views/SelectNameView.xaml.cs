@@ -1,4 +1,3 @@
-using FlashAnzanKyogi.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 
