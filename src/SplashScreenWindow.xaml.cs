@@ -134,6 +134,13 @@ namespace FlashAnzanKyogi
                     {
                         WriteLog("OnContentRendered(): Dispatcher.Invoke Begin");
 
+                        // パスワード確認
+                        if (!IsPassword())
+                        {
+                            Application.Current.Shutdown();
+                            return;
+                        }
+
                        var startupWindow = new StartupWindow();
 
 
