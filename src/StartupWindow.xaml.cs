@@ -264,9 +264,9 @@ namespace FlashAnzanKyogi
                 }
 
                 startID += 30;
-                // Paging ends once startID is no longer below the RegistedInfos count. The window
+                // Paging ends once startID is no longer below the ExamInfos count. The window
                 // is then closed and the button is enabled again.
-                if (startID < RegistedManager.Instance.RegistedInfos.Count)
+                if (startID < RegistedManager.Instance.ExamInfos.Count)
                 {
                     RegistedManager.Instance.printStartID = startID;
                     RegistedManager.Instance.printEndID = startID + 30;
