@@ -11,11 +11,7 @@ namespace FlashAnzanKyogi
     public class NavigationServiceEx
     {
         public static readonly DependencyProperty TargetProperty = DependencyProperty.RegisterAttached(
-            "Target", typeof(ContentControl), typeof(NavigationServiceEx),
-            new PropertyMetadata(null, (d, e) => d.SetValue(NavigatorProperty, new NavigationServiceEx((ContentControl)e.NewValue))));
-
-        private static readonly DependencyProperty NavigatorProperty = DependencyProperty.RegisterAttached(
-            "Navigator", typeof(NavigationServiceEx), typeof(NavigationServiceEx));
+            "Target", typeof(ContentControl), typeof(NavigationServiceEx));
 
         private readonly ContentControl target;
 
@@ -36,11 +32,11 @@ namespace FlashAnzanKyogi
 
         public static NavigationServiceEx GetNavigator(DependencyObject element)
         {
-            return (NavigationServiceEx)element.GetValue(NavigatorProperty);
+            return new NavigationServiceEx(GetTarget(element));
         }
 
         /// <summary>
-        /// Replaces the view shown before, which leaves it without a parent.
+        /// Replaces the view shown before, which is left without a parent.
         /// </summary>
         public bool Navigate(FrameworkElement view)
         {
