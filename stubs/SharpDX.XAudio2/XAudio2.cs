@@ -8,7 +8,6 @@ namespace SharpDX.XAudio2
 {
     public enum BufferFlags
     {
-        None,
         EndOfStream
     }
 
