@@ -72,6 +72,8 @@ namespace FlashAnzanKyogi
             var desktop = g.GetHdc();
 
             int LogicalPixels = GetDeviceCaps(desktop, LOGPIXELSX);
+            g.ReleaseHdc(desktop);
+            g.Dispose();
 
             // System.Windows.Forms.Screen のメソッドや成分
             // https://docs.microsoft.com/ja-jp/dotnet/api/system.windows.forms.screen?view=netframework-4.7.2

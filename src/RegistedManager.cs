@@ -155,13 +155,17 @@ namespace FlashAnzanKyogi
 
         /// <summary>
         /// Precondition: userID must be in the roster, otherwise the index is -1 and RemoveAt
-        /// throws. Afterwards selectInfoNo points at the record that followed the removed one. The
-        /// file is rewritten at once.
+        /// throws. Afterwards selectInfoNo points at the record that followed the removed one, or is
+        /// -1 when the last one was removed. The file is rewritten at once.
         /// </summary>
         public void DelSelectInfo(int userID)
         {
             selectInfoNo = RegistedInfos.FindIndex(x => x.userID == userID);
             RegistedInfos.RemoveAt(selectInfoNo);
+            if (selectInfoNo >= RegistedInfos.Count)
+            {
+                selectInfoNo = -1;
+            }
             WriteRegistedInfos();
         }
 
@@ -400,7 +404,7 @@ namespace FlashAnzanKyogi
                 string path = logPath + @"\ExamInfos.ini";
                 if (File.Exists(path))
                 {
-                    string updateTime = DateTime.Now.ToString("yyyyMMdd_hhmmss");
+                    string updateTime = DateTime.Now.ToString("yyyyMMdd_HHmmss");
                     string newpath = logPath + @"\ExamInfos_" + updateTime + ".ini";
                     File.Move(path, newpath);
                 }

@@ -55,8 +55,8 @@ namespace FlashAnzanKyogi
             {
                 if (xaudio2 != null)
                 {
-                    xaudio2.Dispose();
                     masteringVoice.Dispose();
+                    xaudio2.Dispose();
                 }
             }
         }

@@ -154,7 +154,7 @@ namespace FlashAnzanKyogi
                 // without overwrite throws if a file already exists.
                 DirectoryInfo pasteDI = new DirectoryInfo(path
                     + "\\フラッシュ暗算ソフト" +
-                    DateTime.Now.ToString("_yyyyMMdd_hhmmss")); //コピー先ディレクトリにフォルダを新規作成
+                    DateTime.Now.ToString("_yyyyMMdd_HHmmss")); //コピー先ディレクトリにフォルダを新規作成
                 pasteDI.Create();
                 CopyDirecry(ref backup, ref pasteDI);//コピーを生成したディレクトリに保存
             }
@@ -369,7 +369,7 @@ namespace FlashAnzanKyogi
             pt.PageMediaSize = new PageMediaSize(PageMediaSizeName.ISOA4);
             pt.PageOrientation = PageOrientation.Portrait;
             PageImageableArea area =
-                pd.PrintQueue.GetPrintCapabilities().PageImageableArea;
+                queue.GetPrintCapabilities().PageImageableArea;
             // A missing imageable area throws and stops printing.
             if (area == null)
                 throw new Exception("印刷可能領域の取得に失敗 ...");

@@ -150,6 +150,7 @@ namespace FlashAnzanKyogi.Views
             printTicket.PageMediaSize = new PageMediaSize(PageMediaSizeName.ISOA4);
             // 縦（ポートレート）  横（ランドスケープ）
             printTicket.PageOrientation = PageOrientation.Portrait;
+            printDialog.PrintTicket = printTicket;
 
             // 印刷可能領域の取得
             System.Printing.PageImageableArea dpi300 = printDialog.PrintQueue.GetPrintCapabilities().PageImageableArea;

@@ -165,9 +165,9 @@ namespace FlashAnzanKyogi.Views
                     }
                     else
                     {
-                        fontW[id] = Int32.Parse(info[0]);
-                        fontH[id] = Int32.Parse(info[1]);
-                        fontS[id] = Int32.Parse(info[2]);
+                        fontW[id] = Double.Parse(info[0]);
+                        fontH[id] = Double.Parse(info[1]);
+                        fontS[id] = Double.Parse(info[2]);
                         fontF[id] = info[3];
                         (this.FindName("text_w" + (id + 1)) as TextBox).Text = fontW[id].ToString();
                         (this.FindName("text_h" + (id + 1)) as TextBox).Text = fontH[id].ToString();
@@ -457,31 +457,31 @@ namespace FlashAnzanKyogi.Views
 			}
 			// Long names shrink in steps of 5pt and drop 3 units per step. A 14-character name
 			// with size 40 at H=240 prints at 15pt with top 255. These branches set the bottom
-			// margin to 0 rather than 300 - H.
+			// margin to 0 rather than 300 - H. The size never goes below 1pt.
 			string inputname = page1.label_name.Content.ToString();
             if (inputname.Length > 13)
             {
-                page1.label_name.FontSize = fontS[1] - 25;
+                page1.label_name.FontSize = Math.Max(fontS[1] - 25, 1);
                 page1.label_name.Margin = new Thickness(-fontW[1], fontH[1] + 15, 0, 0);
             }
             else if(inputname.Length > 11)
             {
-                page1.label_name.FontSize = fontS[1] - 20;
+                page1.label_name.FontSize = Math.Max(fontS[1] - 20, 1);
                 page1.label_name.Margin = new Thickness(-fontW[1], fontH[1] + 12, 0, 0);
             }
             else if (inputname.Length > 9)
             {
-                page1.label_name.FontSize = fontS[1] - 15;
+                page1.label_name.FontSize = Math.Max(fontS[1] - 15, 1);
                 page1.label_name.Margin = new Thickness(-fontW[1], fontH[1] + 9, 0, 0);
             }
             else if (inputname.Length > 7)
             {
-                page1.label_name.FontSize = fontS[1] - 10;
+                page1.label_name.FontSize = Math.Max(fontS[1] - 10, 1);
                 page1.label_name.Margin = new Thickness(-fontW[1], fontH[1] + 6, 0, 0);
             }
             else if (inputname.Length > 5)
             {
-                page1.label_name.FontSize = fontS[1] - 5;
+                page1.label_name.FontSize = Math.Max(fontS[1] - 5, 1);
                 page1.label_name.Margin = new Thickness(-fontW[1], fontH[1] + 3, 0, 0);
             }
 
@@ -498,6 +498,7 @@ namespace FlashAnzanKyogi.Views
 
             // 印刷の向きを縦向きに設定
             ticket.PageOrientation = PageOrientation.Portrait;
+            printDialog.PrintTicket = ticket;
 
             // The imageable area comes from the default queue. If it is missing, an exception is
             // thrown instead of printing.
@@ -610,11 +611,13 @@ namespace FlashAnzanKyogi.Views
 				return false;
 			}
 			// Passing false skips every date check, so the back button can save settings with an
-			// incomplete or invalid date.
+			// incomplete or invalid date. A printed certificate number must be a whole number too.
 			if (isChkDate)
 			{
 				int nResult;
-				if(!int.TryParse(text_year.Text, out nResult))
+				long nNumber;
+				if(!int.TryParse(text_year.Text, out nResult)
+					|| (Check_Print.IsChecked == false && label_certificate_num.Text != "" && !long.TryParse(label_certificate_num.Text, out nNumber)))
 				{
 					MessageBox.Show("数字以外が設定されています。", "注意");
 					return false;
@@ -648,12 +651,12 @@ namespace FlashAnzanKyogi.Views
 					return false;
 				}
 				// Size must be between 1 and 500 inclusive.
-				if (Int32.Parse(textBox.Text) < 1)
+				if (fontS[i] < 1)
 				{
 					MessageBox.Show("文字の大きさを1以上500未満の数値で設定してください", "注意");
 					return false;
 				}
-				if (Int32.Parse(textBox.Text) > 500)
+				if (fontS[i] > 500)
 				{
 					MessageBox.Show("文字の大きさを1以上500未満の数値で設定してください", "注意");
 					return false;
@@ -665,19 +668,20 @@ namespace FlashAnzanKyogi.Views
 				}
 				if (isChkDate)
 				{
-					// Year must be 1900-2050, month 1-12 and day 1-31. The day is not checked
-					// against the month.
+					// Year must be 1900-2050, month 1-12 and the day must exist in that month.
 					if (Int32.Parse(text_year.Text) > 2050 || Int32.Parse(text_year.Text) < 1900)
 					{
 						MessageBox.Show("有効な年を入力してください", "エラー");
 						return false;
 					}
-					if (Int32.Parse(text_month.Text) > 12 || Int32.Parse(text_month.Text) < 1)
+					int nMonth;
+					if (!int.TryParse(text_month.Text, out nMonth) || nMonth > 12 || nMonth < 1)
 					{
 						MessageBox.Show("有効な月を入力してください", "エラー");
 						return false;
 					}
-					if (Int32.Parse(text_day.Text) > 31 || Int32.Parse(text_day.Text) < 1)
+					int nDay;
+					if (!int.TryParse(text_day.Text, out nDay) || nDay > DateTime.DaysInMonth(Int32.Parse(text_year.Text), nMonth) || nDay < 1)
 					{
 						MessageBox.Show("有効な日を入力してください", "エラー");
 						return false;

@@ -54,7 +54,7 @@ namespace FlashAnzanKyogi.Views
         {
             Button button = sender as Button;
             button.IsEnabled = false;
-            // Checked first so the int.Parse calls below never see empty text.
+            // Checked first so the number checks below never see empty text.
             if (text_first_name.Text == "" || text_second_name.Text == "" || text_year.Text == "" || text_month.Text == "" || text_day.Text == "")
             {
                 MessageBox.Show("空欄があります", "エラー");
@@ -68,32 +68,32 @@ namespace FlashAnzanKyogi.Views
                 button.IsEnabled = true;
                 return;
             }
-            if (int.Parse(text_year.Text) > 2050 || int.Parse(text_year.Text) < 1900)
+            // Pasted text skips the key filter, so each box is parsed with TryParse.
+            int buf;
+            if (!Int32.TryParse(text_year.Text, out buf))
+            {
+                MessageBox.Show("年に数字以外が設定されています。", "エラー");
+                button.IsEnabled = true;
+                return;
+            }
+            if (buf > 2050 || buf < 1900)
             {
                 MessageBox.Show("有効な年を入力してください", "エラー");
                 button.IsEnabled = true;
                 return;
             }
-            if (int.Parse(text_month.Text) > 12 || int.Parse(text_month.Text) < 1)
+            int month;
+            if (!int.TryParse(text_month.Text, out month) || month > 12 || month < 1)
             {
                 MessageBox.Show("有効な月を入力してください", "エラー");
                 button.IsEnabled = true;
                 return;
             }
-            // The day is checked only against 1–31, not against the month.
-            if (int.Parse(text_day.Text) > 31 || int.Parse(text_day.Text) < 1)
+            // The day must exist in that month, as the 和暦 certificate builds a date from it.
+            int day;
+            if (!int.TryParse(text_day.Text, out day) || day > DateTime.DaysInMonth(buf, month) || day < 1)
             {
                 MessageBox.Show("有効な日を入力してください", "エラー");
-                button.IsEnabled = true;
-                return;
-            }
-
-
-
-            int buf;
-            if (!Int32.TryParse(text_year.Text, out buf))
-            {
-                MessageBox.Show("年に数字以外が設定されています。", "エラー");
                 button.IsEnabled = true;
                 return;
             }

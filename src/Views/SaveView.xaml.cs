@@ -63,12 +63,12 @@ namespace FlashAnzanKyogi.Views
                 // The timestamp keeps successive exports from overwriting each other. A repeat
                 // within the same second is overwritten because Copy is called with overwrite
                 // true.
-                saveName = "\\生徒情報(フラッシュ暗算)" + DateTime.Now.ToString("yyyyMMdd_hhmmss") + ".ini";
+                saveName = "\\生徒情報(フラッシュ暗算)" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".ini";
             }
             else
             {
                 fileName = "\\ExamInfos.ini";
-                saveName = "\\検定結果データ(フラッシュ暗算)" + DateTime.Now.ToString("yyyyMMdd_hhmmss") + ".ini";
+                saveName = "\\検定結果データ(フラッシュ暗算)" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".ini";
             }
 
             string deleteTarget = currentPath + fileName;
@@ -144,8 +144,9 @@ namespace FlashAnzanKyogi.Views
                                 double testInt;
                                 // A student file must have no line whose third comma field parses
                                 // as a number. One numeric field marks the file as exam results
-                                // and rejects it. A line with fewer than three fields throws here.
-                                if (double.TryParse(judgeReader.ReadLine().Split(',')[2], out testInt))
+                                // and rejects it, and so does a line with fewer than three fields.
+                                string[] fields = judgeReader.ReadLine().Split(',');
+                                if (fields.Length < 3 || double.TryParse(fields[2], out testInt))
                                 {
                                     isRegistedTrue = false;
                                 }
@@ -202,7 +203,8 @@ namespace FlashAnzanKyogi.Views
                             double testInt;
                             // This is the reverse of the student check: every line's third field
                             // must parse as a number, or the import is rejected.
-                            if (!double.TryParse(judgeReader.ReadLine().Split(',')[2], out testInt))
+                            string[] fields = judgeReader.ReadLine().Split(',');
+                            if (fields.Length < 3 || !double.TryParse(fields[2], out testInt))
                             {
                                 isExamTrue = false;
                             }

@@ -74,6 +74,10 @@ namespace FlashAnzanKyogi.Tests
             RegistedManager reader = new RegistedManager();
             reader.ReadRegistedInfos();
             Assert.Equal("佐藤 花子", Assert.Single(reader.RegistedInfos).name);
+
+            // Removing the last record in the list leaves nothing selected.
+            manager.DelSelectInfo(10001);
+            Assert.Equal("", manager.GetName());
         }
 
         [Fact]
