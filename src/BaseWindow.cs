@@ -79,13 +79,13 @@ namespace FlashAnzanKyogi
             // https://docs.microsoft.com/ja-jp/dotnet/api/system.windows.forms.screen?view=netframework-4.7.2
             // https://msdn.microsoft.com/ja-jp/library/system.windows.forms.screen.aspx
 
-            int WDI_DPI = 96;
+            int WPF_DPI = 96;
 
             System.Windows.Forms.Screen displayInfo = System.Windows.Forms.Screen.PrimaryScreen;
             // Screen bounds are in physical pixels, and multiplying by 96/DPI converts them to WPF
             // units. At 144 DPI, 1920 px becomes 1920*96/144 = 1280.
-            int screenWidth     = displayInfo.Bounds.Width * WDI_DPI / LogicalPixels;
-            int screenHeight    = displayInfo.Bounds.Height * WDI_DPI / LogicalPixels;
+            int screenWidth     = displayInfo.Bounds.Width * WPF_DPI / LogicalPixels;
+            int screenHeight    = displayInfo.Bounds.Height * WPF_DPI / LogicalPixels;
             // displayInfo.Bounds - DPI引数由来で布置と異なる場合があるので、別途各関数で屈折する
 
             int DispMainPoint_X = displayInfo.Bounds.Left;  // メイン画面の左上

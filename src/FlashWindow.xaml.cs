@@ -70,9 +70,9 @@ namespace FlashAnzanKyogi
         }
         public void GoToGradeView()
         {
-            PastGradeView gradwView = new PastGradeView();
-            this.Background = gradwView.Background;
-            this.Navigate(gradwView);
+            PastGradeView gradeView = new PastGradeView();
+            this.Background = gradeView.Background;
+            this.Navigate(gradeView);
         }
         public void GoToPrintListView()
         {

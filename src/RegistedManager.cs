@@ -398,14 +398,14 @@ namespace FlashAnzanKyogi
      
             // Renaming ExamInfos.ini with a timestamp means the next ReadExamInfos finds no file
             // and starts empty, so the same results are not applied twice.
-            string logPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\フラッシュ暗算ソフト";
-            if (Directory.Exists(logPath))
+            string folderPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\フラッシュ暗算ソフト";
+            if (Directory.Exists(folderPath))
             {
-                string path = logPath + @"\ExamInfos.ini";
+                string path = folderPath + @"\ExamInfos.ini";
                 if (File.Exists(path))
                 {
                     string updateTime = DateTime.Now.ToString("yyyyMMdd_HHmmss");
-                    string newpath = logPath + @"\ExamInfos_" + updateTime + ".ini";
+                    string newpath = folderPath + @"\ExamInfos_" + updateTime + ".ini";
                     File.Move(path, newpath);
                 }
             }
@@ -492,15 +492,15 @@ namespace FlashAnzanKyogi
         /// </summary>
         public void WriteRegistedInfos()
         {
-            string logPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\フラッシュ暗算ソフト";
-            if (!Directory.Exists(logPath))
+            string folderPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\フラッシュ暗算ソフト";
+            if (!Directory.Exists(folderPath))
             {
-                Directory.CreateDirectory(logPath);
+                Directory.CreateDirectory(folderPath);
             }
                 string userData = "";
             string path = "";
 
-            path = logPath + @"\RegistedInfos.ini";
+            path = folderPath + @"\RegistedInfos.ini";
 
             foreach (RegistedInfo info in RegistedInfos)
             {
@@ -554,14 +554,14 @@ namespace FlashAnzanKyogi
         /// </summary>
         public void WriteExamInfos(string exmLevel, int resCnt)
         {
-            string logPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\フラッシュ暗算ソフト";
-            if (!Directory.Exists(logPath))
+            string folderPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\フラッシュ暗算ソフト";
+            if (!Directory.Exists(folderPath))
             {
-                Directory.CreateDirectory(logPath);
+                Directory.CreateDirectory(folderPath);
             }
             RegistedInfo inf = RegistedInfos[selectInfoNo];
             string examInfo = "";
-            string path = logPath + @"\ExamInfos.ini";
+            string path = folderPath + @"\ExamInfos.ini";
             string day = DateTime.Now.ToString("yyyyMMdd");
             string pass = "";
             if (resCnt >= 10)
@@ -585,13 +585,13 @@ namespace FlashAnzanKyogi
         /// </summary>
         public void WriteExamInfosAll()
         {
-            string logPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\フラッシュ暗算ソフト";
-            if (!Directory.Exists(logPath))
+            string folderPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\フラッシュ暗算ソフト";
+            if (!Directory.Exists(folderPath))
             {
-                Directory.CreateDirectory(logPath);
+                Directory.CreateDirectory(folderPath);
             }
             string examInfo = "";
-            string path = logPath + @"\ExamInfos.ini";
+            string path = folderPath + @"\ExamInfos.ini";
             foreach (RegistedInfo inf in ExamInfos) { 
                 examInfo = examInfo + inf.userID.ToString() + "," + inf.exmLevel + "," + inf.exmDay.ToString() + "," + inf.result.ToString() + "," + inf.resCnt.ToString() + "," + inf.method + "\n";
             }
@@ -665,14 +665,14 @@ namespace FlashAnzanKyogi
         /// </summary>
         public void WriteHistoryInfos(int id, string exmLevel, string exmDay, int resCnt, int method)
         {
-            string logPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\フラッシュ暗算ソフト";
-            if (!Directory.Exists(logPath))
+            string folderPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\フラッシュ暗算ソフト";
+            if (!Directory.Exists(folderPath))
             {
-                Directory.CreateDirectory(logPath);
+                Directory.CreateDirectory(folderPath);
             }
             RegistedInfo inf = RegistedInfos[id];
             string examInfo = "";
-            string path = logPath + @"\" + inf.userID.ToString() + @".ini";
+            string path = folderPath + @"\" + inf.userID.ToString() + @".ini";
             string pass = "";
             // Method 1 is scored by the 10-correct threshold. Any other method is recorded as a
             // pass with a count of 0.

@@ -156,7 +156,7 @@ namespace FlashAnzanKyogi
                     + "\\フラッシュ暗算ソフト" +
                     DateTime.Now.ToString("_yyyyMMdd_HHmmss")); //コピー先ディレクトリにフォルダを新規作成
                 pasteDI.Create();
-                CopyDirecry(ref backup, ref pasteDI);//コピーを生成したディレクトリに保存
+                CopyDirectory(ref backup, ref pasteDI);//コピーを生成したディレクトリに保存
             }
 
             RegistedManager.Instance.ReadRegistedInfos();
@@ -177,7 +177,7 @@ namespace FlashAnzanKyogi
         }
 
         //フォルダコピー用
-        private void CopyDirecry(ref DirectoryInfo copyDI, ref DirectoryInfo pasteDI)
+        private void CopyDirectory(ref DirectoryInfo copyDI, ref DirectoryInfo pasteDI)
         {
             //カレントディレクトリのファイルをコピー
             foreach (FileInfo item in copyDI.GetFiles())
@@ -193,7 +193,7 @@ namespace FlashAnzanKyogi
                 DirectoryInfo d = item;
                 DirectoryInfo pasteD = new DirectoryInfo(pasteDI.FullName + @"\" + d.Name);
                 pasteD.Create();
-                CopyDirecry(ref d, ref pasteD);
+                CopyDirectory(ref d, ref pasteD);
             }
         }
 
@@ -332,7 +332,7 @@ namespace FlashAnzanKyogi
                         + "\\フラッシュ暗算ソフト" +
                         DateTime.Now.ToString("_yyyyMMdd_HHmmss")); //コピー先ディレクトリにフォルダを新規作成
                     pasteDI.Create();
-                    CopyDirecry(ref backup, ref pasteDI);//コピーを生成したディレクトリに保存
+                    CopyDirectory(ref backup, ref pasteDI);//コピーを生成したディレクトリに保存
                     MessageBox.Show("バックアップ作成が完了しました");
                 }
             }

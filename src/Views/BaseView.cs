@@ -68,7 +68,7 @@ namespace FlashAnzanKyogi.Views
             FlashWindow.Instance.GoToRegistedView();
         }
 
-        public void GoTogradePage()
+        public void GoToGradePage()
         {
             StopAutoStart();
             FlashWindow.Instance.GoToGradeView();

@@ -213,7 +213,7 @@ namespace FlashAnzanKyogi.Views
             // The grade page receives the selection through the shared manager, and isSelect is
             // left as it was.
             RegistedManager.Instance.SetSelectInfoNo(data.userID);
-            GoTogradePage();
+            GoToGradePage();
         }
     }
 }

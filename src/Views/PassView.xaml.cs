@@ -359,14 +359,14 @@ namespace FlashAnzanKyogi.Views
             int nowIndex = RegistedManager.Instance.ExamInfos.FindIndex((x) => x.userID == cell.userID);
 
             // 日付を取得
-            string strYear = DateTime.Now.ToString("yyyyMMdd");
+            string strDate = DateTime.Now.ToString("yyyyMMdd");
 
             // 受講歴なし？
             if (nowIndex < 0)
             {
                 // The day is stored as an int in yyyyMMdd form: eight digits with the year first,
                 // so later days compare larger. A result of 1 is what the print view shows as 合.
-                RegistedInfo ri = new RegistedInfo(cell.userID, combobox_level.Text, int.Parse(strYear),1,"",2);
+                RegistedInfo ri = new RegistedInfo(cell.userID, combobox_level.Text, int.Parse(strDate),1,"",2);
                 RegistedManager.Instance.ExamInfos.Add(ri);
             }
             else
@@ -374,7 +374,7 @@ namespace FlashAnzanKyogi.Views
                 // Only the first exam record with this userID is overwritten, so the earlier level
                 // and day are lost.
                 RegistedManager.Instance.ExamInfos[nowIndex].exmLevel = combobox_level.Text;
-                RegistedManager.Instance.ExamInfos[nowIndex].exmDay = int.Parse(strYear);
+                RegistedManager.Instance.ExamInfos[nowIndex].exmDay = int.Parse(strDate);
                 RegistedManager.Instance.ExamInfos[nowIndex].result = 1;
                 RegistedManager.Instance.ExamInfos[nowIndex].method = 2;
             }

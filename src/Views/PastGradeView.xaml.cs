@@ -73,35 +73,35 @@ namespace FlashAnzanKyogi.Views
             // 60. Both are set before PrintpassView is created.
             RegistedManager.Instance.printStartID = idCount;
             RegistedManager.Instance.printEndID = idCount + 30;
-            var PLV = new PrintpassView();
-            FlashWindow.Instance.Background = PLV.Background;
-            FlashWindow.Instance.Navigate(PLV);
+            var passView = new PrintpassView();
+            FlashWindow.Instance.Background = passView.Background;
+            FlashWindow.Instance.Navigate(passView);
             // 印刷物ページの指定
 
 
-            DispatcherTimer _timer = new DispatcherTimer();
+            DispatcherTimer timer = new DispatcherTimer();
             //表示カウンタ
-            int _count = 0;
+            int count = 0;
 
             
             // 印刷物の作成
-            _timer.Tick += (o, args) =>
+            timer.Tick += (o, args) =>
             {
                 // Each page is built in one tick and printed in the next, so the dispatcher runs
                 // between navigating to the view and printing it.
-                _count++;
+                count++;
                 // The cast to decimal keeps the fraction that integer division would drop. For
                 // example, 61 rows gives 2.03, which rounds up to 3 pages. With no rows the total
                 // is 0, nothing prints and the first tick ends the run.
                 decimal total_page_num = (decimal)RegistedManager.Instance.HistoryInfos.Count / 30;
                 total_page_num = Math.Ceiling(total_page_num);
                 // Shows progress on the printed view, e.g. "2/3".
-                PLV.label_title5.Content = _count.ToString() + "/" + total_page_num.ToString();
+                passView.label_title5.Content = count.ToString() + "/" + total_page_num.ToString();
 
-                if (_count <= total_page_num)
+                if (count <= total_page_num)
                 {
                     //プリントビューを印刷
-                    PrintPage(ref printQueue, ref PLV);
+                    PrintPage(ref printQueue, ref passView);
                 }
 
                 // Moves on to the next 30-row window. The run ends once the start passes the last
@@ -111,22 +111,22 @@ namespace FlashAnzanKyogi.Views
                 {
                     RegistedManager.Instance.printStartID = idCount;
                     RegistedManager.Instance.printEndID = idCount + 30;
-                    PLV = new PrintpassView();
-                    FlashWindow.Instance.Background = PLV.Background;
-                    FlashWindow.Instance.Navigate(PLV);
+                    passView = new PrintpassView();
+                    FlashWindow.Instance.Background = passView.Background;
+                    FlashWindow.Instance.Navigate(passView);
                 }
                 else
                 {
                     // Stopped first so no further tick fires while the message box is open.
-                    _timer.Stop();
-                    GoTogradePage();
+                    timer.Stop();
+                    GoToGradePage();
                     MessageBox.Show("印刷が完了しました。", "メッセージ");
                     button.IsHitTestVisible = true;
                 }
             };
             // Ticks every 100 ms.
-            _timer.Interval = new TimeSpan(0, 0, 0, 0, 100);
-            _timer.Start();
+            timer.Interval = new TimeSpan(0, 0, 0, 0, 100);
+            timer.Start();
         }
 
         //選択印刷
@@ -137,10 +137,10 @@ namespace FlashAnzanKyogi.Views
 
 
         /// <summary>
-        /// Prints plv as a one-page FixedDocument on A4 portrait, scaled to the printer's imageable
-        /// area. Each call is a separate print job.
+        /// Prints passView as a one-page FixedDocument on A4 portrait, scaled to the printer's
+        /// imageable area. Each call is a separate print job.
         /// </summary>
-        private void PrintPage(ref PrintQueue printQueue, ref PrintpassView plv)
+        private void PrintPage(ref PrintQueue printQueue, ref PrintpassView passView)
         {
             // プリンタのダイアログに印刷対象のページを伝える
             PrintDialog printDialog = new PrintDialog();
@@ -153,35 +153,35 @@ namespace FlashAnzanKyogi.Views
             printDialog.PrintTicket = printTicket;
 
             // 印刷可能領域の取得
-            System.Printing.PageImageableArea dpi300 = printDialog.PrintQueue.GetPrintCapabilities().PageImageableArea;
+            System.Printing.PageImageableArea area = printDialog.PrintQueue.GetPrintCapabilities().PageImageableArea;
 
             // Thrown when the printer reports no imageable area, since the page cannot be sized
             // without it.
-            if (dpi300 == null)
+            if (area == null)
             {
                 throw new Exception("印刷可能領域の取得に失敗 ...");
             }
 
-            // Navigating away takes plv out of the window. An element can have only one parent,
-            // and plv becomes the Viewbox child below.
+            // Navigating away takes passView out of the window. An element can have only one parent,
+            // and passView becomes the Viewbox child below.
             var dummy = new dummyView();
             FlashWindow.Instance.Background = dummy.Background;
             FlashWindow.Instance.Navigate(dummy);
 
             FixedPage fixedPage = new FixedPage();
 
-            // The Viewbox stretches plv to fill the imageable area. The margin starts at its
+            // The Viewbox stretches passView to fill the imageable area. The margin starts at its
             // origin, plus 20 extra units on the left.
-            Viewbox vb_PageImageableArea = new Viewbox
+            Viewbox viewbox = new Viewbox
             {
-                Child = plv,
-                Margin = new Thickness(dpi300.OriginWidth + 20, dpi300.OriginHeight, 0, 0),
-                Width = dpi300.ExtentWidth,
-                Height = dpi300.ExtentHeight,
+                Child = passView,
+                Margin = new Thickness(area.OriginWidth + 20, area.OriginHeight, 0, 0),
+                Width = area.ExtentWidth,
+                Height = area.ExtentHeight,
                 VerticalAlignment = VerticalAlignment.Center,
                 HorizontalAlignment = System.Windows.HorizontalAlignment.Center
             };
-            fixedPage.Children.Add(vb_PageImageableArea);
+            fixedPage.Children.Add(viewbox);
 
             PageContent pageContent = new PageContent();
             pageContent.Child = fixedPage;

@@ -391,7 +391,7 @@ namespace FlashAnzanKyogi.Views
 		private void PrintPage(bool isCertificate, int id, ref PrintQueue queue, String level, string name,
 			string birthday, string num, string todouhuken)
 		{
-			PrintCertificateView page1 = new PrintCertificateView();
+			PrintCertificateView certificate = new PrintCertificateView();
             FontFamily font1 = new FontFamily(fontF[0]);
             FontFamily font2 = new FontFamily(fontF[1]);
             FontFamily font3 = new FontFamily(fontF[2]);
@@ -400,37 +400,37 @@ namespace FlashAnzanKyogi.Views
             FontFamily font6 = new FontFamily(fontF[5]);
             // Left margin is -W and top is H, and the bottom keeps the label in a 300-unit band.
             // With W=600 and H=200 this gives (-600, 200, 0, 100).
-            page1.label_level.Margin = new Thickness(-fontW[0], fontH[0], 0, 300 - fontH[0]);
-            page1.label_level.FontSize = fontS[0];
-            page1.label_level.FontFamily = font1;
-            page1.label_name.Margin = new Thickness(-fontW[1], fontH[1], 0, 300 - fontH[1]);
-            page1.label_name.FontSize = fontS[1];
-            page1.label_name.FontFamily = font2;
-            page1.label_birth.Margin = new Thickness(-fontW[2], fontH[2], 0, 300 - fontH[2]);
-            page1.label_birth.FontSize = fontS[2];
-            page1.label_birth.FontFamily = font3;
-            page1.label_date.Margin = new Thickness(-fontW[3], fontH[3], 0, 300 - fontH[3]);
-            page1.label_date.FontSize = fontS[3];
-            page1.label_date.FontFamily = font4;
-            page1.label_num.Margin = new Thickness(-fontW[4], fontH[4], 0, 300 - fontH[4]);
-            page1.label_num.FontSize = fontS[4];
-            page1.label_num.FontFamily = font5;
-            page1.label_todouhuken.Margin = new Thickness(-fontW[5], fontH[5], 0, 300 - fontH[5]);
-            page1.label_todouhuken.FontSize = fontS[5];
-            page1.label_todouhuken.FontFamily = font6;
+            certificate.label_level.Margin = new Thickness(-fontW[0], fontH[0], 0, 300 - fontH[0]);
+            certificate.label_level.FontSize = fontS[0];
+            certificate.label_level.FontFamily = font1;
+            certificate.label_name.Margin = new Thickness(-fontW[1], fontH[1], 0, 300 - fontH[1]);
+            certificate.label_name.FontSize = fontS[1];
+            certificate.label_name.FontFamily = font2;
+            certificate.label_birth.Margin = new Thickness(-fontW[2], fontH[2], 0, 300 - fontH[2]);
+            certificate.label_birth.FontSize = fontS[2];
+            certificate.label_birth.FontFamily = font3;
+            certificate.label_date.Margin = new Thickness(-fontW[3], fontH[3], 0, 300 - fontH[3]);
+            certificate.label_date.FontSize = fontS[3];
+            certificate.label_date.FontFamily = font4;
+            certificate.label_num.Margin = new Thickness(-fontW[4], fontH[4], 0, 300 - fontH[4]);
+            certificate.label_num.FontSize = fontS[4];
+            certificate.label_num.FontFamily = font5;
+            certificate.label_todouhuken.Margin = new Thickness(-fontW[5], fontH[5], 0, 300 - fontH[5]);
+            certificate.label_todouhuken.FontSize = fontS[5];
+            certificate.label_todouhuken.FontFamily = font6;
 
 
             // When Check_Print is set, the number and prefecture are hidden even though they still
             // get content.
             if (Check_Print.IsChecked == true)
             {
-                page1.label_todouhuken.Visibility = Visibility.Hidden;
-                page1.label_num.Visibility = Visibility.Hidden;
+                certificate.label_todouhuken.Visibility = Visibility.Hidden;
+                certificate.label_num.Visibility = Visibility.Hidden;
             }
             else
 			{
-                page1.label_todouhuken.Visibility = Visibility.Visible;
-                page1.label_num.Visibility = Visibility.Visible;
+                certificate.label_todouhuken.Visibility = Visibility.Visible;
+                certificate.label_num.Visibility = Visibility.Visible;
             }
 
             // Gregorian text uses the boxes as typed, without padding. The wareki branch rebuilds
@@ -444,51 +444,51 @@ namespace FlashAnzanKyogi.Views
                 dateText = date.ToString("gy年M月d日", culture);
             }
 
-            page1.label_birth.Content = birthday;
-			page1.label_date.Content = dateText;
-            page1.label_num.Content = num;
-            page1.label_todouhuken.Content = Combo_todouhuken.Text;
+            certificate.label_birth.Content = birthday;
+			certificate.label_date.Content = dateText;
+            certificate.label_num.Content = num;
+            certificate.label_todouhuken.Content = Combo_todouhuken.Text;
             // The sample print passes false, so the level and name arguments are ignored and the
             // page keeps its own content for those labels.
             if (isCertificate)
 			{
-				page1.label_level.Content = level;
-				page1.label_name.Content = name;
+				certificate.label_level.Content = level;
+				certificate.label_name.Content = name;
 			}
 			// Long names shrink in steps of 5pt and drop 3 units per step. A 14-character name
 			// with size 40 at H=240 prints at 15pt with top 255. These branches set the bottom
 			// margin to 0 rather than 300 - H. The size never goes below 1pt.
-			string inputname = page1.label_name.Content.ToString();
+			string inputname = certificate.label_name.Content.ToString();
             if (inputname.Length > 13)
             {
-                page1.label_name.FontSize = Math.Max(fontS[1] - 25, 1);
-                page1.label_name.Margin = new Thickness(-fontW[1], fontH[1] + 15, 0, 0);
+                certificate.label_name.FontSize = Math.Max(fontS[1] - 25, 1);
+                certificate.label_name.Margin = new Thickness(-fontW[1], fontH[1] + 15, 0, 0);
             }
             else if(inputname.Length > 11)
             {
-                page1.label_name.FontSize = Math.Max(fontS[1] - 20, 1);
-                page1.label_name.Margin = new Thickness(-fontW[1], fontH[1] + 12, 0, 0);
+                certificate.label_name.FontSize = Math.Max(fontS[1] - 20, 1);
+                certificate.label_name.Margin = new Thickness(-fontW[1], fontH[1] + 12, 0, 0);
             }
             else if (inputname.Length > 9)
             {
-                page1.label_name.FontSize = Math.Max(fontS[1] - 15, 1);
-                page1.label_name.Margin = new Thickness(-fontW[1], fontH[1] + 9, 0, 0);
+                certificate.label_name.FontSize = Math.Max(fontS[1] - 15, 1);
+                certificate.label_name.Margin = new Thickness(-fontW[1], fontH[1] + 9, 0, 0);
             }
             else if (inputname.Length > 7)
             {
-                page1.label_name.FontSize = Math.Max(fontS[1] - 10, 1);
-                page1.label_name.Margin = new Thickness(-fontW[1], fontH[1] + 6, 0, 0);
+                certificate.label_name.FontSize = Math.Max(fontS[1] - 10, 1);
+                certificate.label_name.Margin = new Thickness(-fontW[1], fontH[1] + 6, 0, 0);
             }
             else if (inputname.Length > 5)
             {
-                page1.label_name.FontSize = Math.Max(fontS[1] - 5, 1);
-                page1.label_name.Margin = new Thickness(-fontW[1], fontH[1] + 3, 0, 0);
+                certificate.label_name.FontSize = Math.Max(fontS[1] - 5, 1);
+                certificate.label_name.Margin = new Thickness(-fontW[1], fontH[1] + 3, 0, 0);
             }
 
-            // The window shows page1 with its background, then returns to this view before page1
-            // is placed in the Viewbox.
-            FlashWindow.Instance.Background = page1.Background;
-			FlashWindow.Instance.Navigate(page1);
+            // The window shows the certificate with its background, then returns to this view before
+            // the certificate is placed in the Viewbox.
+            FlashWindow.Instance.Background = certificate.Background;
+			FlashWindow.Instance.Navigate(certificate);
 			PrintDialog printDialog = new PrintDialog();
 
             PrintTicket ticket = queue.DefaultPrintTicket;
@@ -516,7 +516,7 @@ namespace FlashAnzanKyogi.Views
             // 枠を取得
             Viewbox viewbox = new Viewbox()
             {
-                Child = page1,
+                Child = certificate,
 
                 // 余白？を調整する
                 Margin = new Thickness(area.OriginWidth + 20, area.OriginHeight, 0, 0),
@@ -544,33 +544,33 @@ namespace FlashAnzanKyogi.Views
             string savefolderPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments) + "\\フラッシュ暗算ソフト";
 
             string savepath = savefolderPath + "\\FontInfos.ini";
-            string readString = "";
+            string writeString = "";
             for (int i = 0; i < 6; ++i)
             {
-				readString = readString + fontW[i].ToString() + "," +fontH[i].ToString() + "," + 
+				writeString = writeString + fontW[i].ToString() + "," +fontH[i].ToString() + "," + 
 					fontS[i].ToString() + "," + fontF[i] + "\n";
             }
-            readString = readString + Combo_todouhuken.Text + "\n";
+            writeString = writeString + Combo_todouhuken.Text + "\n";
             if (Check_Print.IsChecked == false)
             {
-                readString += "0\n";
+                writeString += "0\n";
             }
             else
             {
-                readString += "1\n";
+                writeString += "1\n";
             }
-            readString = readString + label_certificate_num.Text + "\n";
+            writeString = writeString + label_certificate_num.Text + "\n";
             if (wareki_check.IsChecked == false)
             {
-                readString += "0\n";
+                writeString += "0\n";
             }
             else
             {
-                readString += "1\n";
+                writeString += "1\n";
             }
             Encoding utf8WithoutBom = new UTF8Encoding(false);
             StreamWriter sw = new StreamWriter(savepath, false, utf8WithoutBom);
-            sw.Write(readString);
+            sw.Write(writeString);
             sw.Close();
         }
 

@@ -56,10 +56,10 @@ namespace FlashAnzanKyogi.Views
             s.Setters.Add(new Setter(TextBox.TextAlignmentProperty, TextAlignment.Center));
             // These widths are in XAML column order, from No through exam date. The single style
             // is shared by all eight columns.
-            int[] ary = { 30, 40, 80, 80, 70, 40, 30, 70 };
+            int[] gridWidths = { 30, 40, 80, 80, 70, 40, 30, 70 };
             for (int i = 0; i < 8; i++)
             {
-                grid_list.Columns[i].Width = ary[i];
+                grid_list.Columns[i].Width = gridWidths[i];
                 grid_list.Columns[i].CellStyle = s;
             }
             grid_list.RowHeight = 19;

@@ -69,14 +69,14 @@ namespace FlashAnzanKyogi.Views
                 return;
             }
             // Pasted text skips the key filter, so each box is parsed with TryParse.
-            int buf;
-            if (!Int32.TryParse(text_year.Text, out buf))
+            int year;
+            if (!Int32.TryParse(text_year.Text, out year))
             {
                 MessageBox.Show("年に数字以外が設定されています。", "エラー");
                 button.IsEnabled = true;
                 return;
             }
-            if (buf > 2050 || buf < 1900)
+            if (year > 2050 || year < 1900)
             {
                 MessageBox.Show("有効な年を入力してください", "エラー");
                 button.IsEnabled = true;
@@ -91,7 +91,7 @@ namespace FlashAnzanKyogi.Views
             }
             // The day must exist in that month, as the 和暦 certificate builds a date from it.
             int day;
-            if (!int.TryParse(text_day.Text, out day) || day > DateTime.DaysInMonth(buf, month) || day < 1)
+            if (!int.TryParse(text_day.Text, out day) || day > DateTime.DaysInMonth(year, month) || day < 1)
             {
                 MessageBox.Show("有効な日を入力してください", "エラー");
                 button.IsEnabled = true;

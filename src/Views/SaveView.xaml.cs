@@ -71,7 +71,7 @@ namespace FlashAnzanKyogi.Views
                 saveName = "\\検定結果データ(フラッシュ暗算)" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".ini";
             }
 
-            string deleteTarget = currentPath + fileName;
+            string sourcePath = currentPath + fileName;
 
             System.Windows.Forms.FolderBrowserDialog dialog = new System.Windows.Forms.FolderBrowserDialog();
             dialog.Description = "フォルダを選択してください。";
@@ -80,12 +80,12 @@ namespace FlashAnzanKyogi.Views
             if (result == System.Windows.Forms.DialogResult.OK)
             {
                 //File.Copyはファイルのコピーを行っています
-                if (System.IO.File.Exists(deleteTarget))
+                if (System.IO.File.Exists(sourcePath))
                 {
                     //同じファイルではない時は名前つけてコピー
-                    if (deleteTarget != dialog.SelectedPath + saveName)
+                    if (sourcePath != dialog.SelectedPath + saveName)
                     {
-                        System.IO.File.Copy(deleteTarget, dialog.SelectedPath + saveName, true);
+                        System.IO.File.Copy(sourcePath, dialog.SelectedPath + saveName, true);
                     }
 
                     //検定結果の場合は削除する
@@ -93,7 +93,7 @@ namespace FlashAnzanKyogi.Views
                     {
                         // Exam results are moved, not copied: the PC file is deleted after export,
                         // so the next export holds only results added since.
-                        System.IO.File.Delete(deleteTarget);
+                        System.IO.File.Delete(sourcePath);
                     }
 
                     MessageBox.Show("保存が完了しました");
@@ -141,12 +141,12 @@ namespace FlashAnzanKyogi.Views
                             while (judgeReader.Peek() != -1)
                             {
                                 //生年月日の確認
-                                double testInt;
+                                double number;
                                 // A student file must have no line whose third comma field parses
                                 // as a number. One numeric field marks the file as exam results
                                 // and rejects it, and so does a line with fewer than three fields.
                                 string[] fields = judgeReader.ReadLine().Split(',');
-                                if (fields.Length < 3 || double.TryParse(fields[2], out testInt))
+                                if (fields.Length < 3 || double.TryParse(fields[2], out number))
                                 {
                                     isRegistedTrue = false;
                                 }
@@ -200,11 +200,11 @@ namespace FlashAnzanKyogi.Views
                         while (judgeReader.Peek() != -1)
                         {
                             //生年月日の確認
-                            double testInt;
+                            double number;
                             // This is the reverse of the student check: every line's third field
                             // must parse as a number, or the import is rejected.
                             string[] fields = judgeReader.ReadLine().Split(',');
-                            if (fields.Length < 3 || !double.TryParse(fields[2], out testInt))
+                            if (fields.Length < 3 || !double.TryParse(fields[2], out number))
                             {
                                 isExamTrue = false;
                             }
