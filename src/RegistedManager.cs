@@ -424,7 +424,7 @@ namespace FlashAnzanKyogi
             bool chk = false;
             int chkCur = -1;
             int chkNew = -1;
-            for (int i = 0; i < 30; i++)
+            for (int i = 0; i < levelList.Length; i++)
             {
                 if (levelList[i] == curLevel)
                 {

@@ -67,9 +67,8 @@ namespace FlashAnzanKyogi.Views
 
             // 級コンボボックス追加
             combobox_level.Items.Clear();
-            // Fills the combo in levelList order, 20級 first and 十段 last. The bound 30 must match
-            // the number of entries in levelList.
-            for (int i = 0; i < 30; i++)
+            // Fills the combo in levelList order, 20級 first and 十段 last.
+            for (int i = 0; i < levelList.Length; i++)
             {
                 combobox_level.Items.Add(levelList[i]);
             }
@@ -173,7 +172,7 @@ namespace FlashAnzanKyogi.Views
             if (isLevelSortAsc)
             {
                 // 昇順にする
-                for (int cnt = 29; cnt >= 0; cnt--)
+                for (int cnt = levelList.Length - 1; cnt >= 0; cnt--)
                 {
                     foreach (RegistedInfo ri in RegistedManager.Instance.RegistedInfos)
                     {
@@ -204,7 +203,7 @@ namespace FlashAnzanKyogi.Views
                     }
                 }
                 // 降順にする
-                for (int cnt = 0; cnt < 30; cnt++)
+                for (int cnt = 0; cnt < levelList.Length; cnt++)
                 {
                     foreach (RegistedInfo ri in RegistedManager.Instance.RegistedInfos)
                     {
@@ -414,7 +413,7 @@ namespace FlashAnzanKyogi.Views
             // registered, are not shown. Only the first record per userID counts.
             List<RegistedInfo> ris = new List<RegistedInfo>();
             // 受講者一覧で級の低い順に受験者を取得
-            for(int i = 0; i < 30; i++)
+            for(int i = 0; i < levelList.Length; i++)
             {
                 foreach(RegistedInfo reg_ri in RegistedManager.Instance.RegistedInfos)
                 {

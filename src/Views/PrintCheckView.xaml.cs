@@ -37,7 +37,7 @@ namespace FlashAnzanKyogi.Views
 		{
             // コンボボックスにフォント情報を追加
             // 都道府県のコンボボックスを作る
-            string[] name = { "北海道",
+            string[] prefectures = { "北海道",
 "青森県",
 "岩手県",
 "宮城県",
@@ -84,10 +84,9 @@ namespace FlashAnzanKyogi.Views
 "宮崎県",
 "鹿児島県",
 "沖縄県"};
-            // 47 is the number of entries in name.
-            for (int i = 0; i <47; ++i)
+            for (int i = 0; i < prefectures.Length; ++i)
 			{
-				Combo_todouhuken.Items.Add(name[i]);
+				Combo_todouhuken.Items.Add(prefectures[i]);
             }
             System.Drawing.Text.InstalledFontCollection collection = new System.Drawing.Text.InstalledFontCollection();
 			foreach (var item in collection.Families)

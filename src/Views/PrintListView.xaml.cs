@@ -57,7 +57,7 @@ namespace FlashAnzanKyogi.Views
             // These widths are in XAML column order, from No through exam date. The single style
             // is shared by all eight columns.
             int[] gridWidths = { 30, 40, 80, 80, 70, 40, 30, 70 };
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < gridWidths.Length; i++)
             {
                 grid_list.Columns[i].Width = gridWidths[i];
                 grid_list.Columns[i].CellStyle = s;
@@ -176,7 +176,7 @@ namespace FlashAnzanKyogi.Views
                     // The index in levelList is the rank, from 0 for 20級 up to 29 for 十段, so
                     // ascending order lists the lowest grade first. A level that is not in the
                     // list keeps rank 0 and sorts with 20級.
-                    for (int j = 0; j < 30; j++)
+                    for (int j = 0; j < levelList.Length; j++)
                     {
                         if (exam.exmLevel == levelList[j])
                         {

@@ -11,8 +11,7 @@ namespace FlashAnzanKyogi.Views
     public partial class RegistedView : BaseView
     {
         /// <summary>
-        /// The leading "" lets the level box be left blank. This list has 31 entries, which the
-        /// loop below relies on.
+        /// The leading "" lets the level box be left blank.
         /// </summary>
         private string[] levelList = new string[] {"", "20級", "19級", "18級", "17級", "16級", "15級", "14級", "13級", "12級", "11級", "10級", "9級", "8級", "7級", "6級", "5級", "4級", "3級", "2級", "1級", "初段", "弐段", "参段", "四段", "五段", "六段", "七段", "八段", "九段", "十段" }; // リスト
 
@@ -25,7 +24,7 @@ namespace FlashAnzanKyogi.Views
         private void Page_Loaded(object sender, RoutedEventArgs e)
         {
             combobox_level.Items.Clear();
-            for (int i = 0; i < 31; i++)
+            for (int i = 0; i < levelList.Length; i++)
             {
                 combobox_level.Items.Add(levelList[i]);
             }

@@ -86,7 +86,7 @@ namespace FlashAnzanKyogi.Views
 
             // The outer loop over grades groups the pass list from 20級 upward. Within one grade,
             // rows keep RegistedInfos order.
-            for (int i = 0; i < 30; i++)
+            for (int i = 0; i < levelList.Length; i++)
             {
                 foreach (RegistedInfo register in RegistedManager.Instance.RegistedInfos)
                 {
@@ -118,7 +118,7 @@ namespace FlashAnzanKyogi.Views
             foreach (CellData item in registed_list.SelectedItems)
             {
 
-                for (int i = 0; i < 30; i++)
+                for (int i = 0; i < levelList.Length; i++)
                 {
                     RegistedInfo exam = RegistedManager.Instance.ExamInfos.Find(x => x.userID == item.userID);
                     if (exam.exmLevel == levelList[i] )

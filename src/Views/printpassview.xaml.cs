@@ -100,7 +100,7 @@ namespace FlashAnzanKyogi.Views
             int[] gridWidths = new int[] { 110, 110, 110, 116 };
             // The widths apply to the four columns generated from PassCellData. The grid must have
             // at least four.
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < gridWidths.Length; i++)
             {
                 grid_list.Columns[i].Width = gridWidths[i];
                 grid_list.Columns[i].CellStyle = cs;
