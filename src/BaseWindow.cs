@@ -64,8 +64,6 @@ namespace FlashAnzanKyogi
         {
             this.Background = wrapper.Background;
 
-            ResourceKey WidthKey = SystemParameters.FullPrimaryScreenWidthKey;
-
             // Displayの解像度を取得
             const int LOGPIXELSX = 88;
             var g = Graphics.FromHwnd(IntPtr.Zero);
@@ -105,7 +103,7 @@ namespace FlashAnzanKyogi
             //WPFでのDpi値，拡大比率を求める
             double ratio = 1;
             //横基準
-            if (((double)screenWidth) / ((double)screenHeight) >= ((double)windowWidth) / windowHeight)
+            if ((double)screenWidth / screenHeight >= windowWidth / windowHeight)
             {
                 // Scales uniformly by the tighter side, so the layout keeps its aspect ratio. For
                 // a 1280x720 screen and an 800x600 wrapper, 1.78 >= 1.33, so ratio = 720/600 =

@@ -50,7 +50,7 @@ namespace FlashAnzanKyogi
             this.day = day;
             // birthday is always built as "<year>年<month>月<day>日生", and the next constructor
             // parses that form back.
-            birthday = year.ToString() + "年" + month.ToString() + "月" + day.ToString() + "日生";
+            birthday = year + "年" + month + "月" + day + "日生";
             this.level = level;
             this.lastDay = lastDay;
         }
@@ -593,7 +593,7 @@ namespace FlashAnzanKyogi
             string examInfo = "";
             string path = folderPath + @"\ExamInfos.ini";
             foreach (RegistedInfo inf in ExamInfos) { 
-                examInfo = examInfo + inf.userID.ToString() + "," + inf.exmLevel + "," + inf.exmDay.ToString() + "," + inf.result.ToString() + "," + inf.resCnt.ToString() + "," + inf.method + "\n";
+                examInfo = examInfo + inf.userID.ToString() + "," + inf.exmLevel + "," + inf.exmDay.ToString() + "," + inf.result.ToString() + "," + inf.resCnt + "," + inf.method + "\n";
             }
             System.Text.Encoding enc = new UTF8Encoding(false);
             StreamWriter sw = new StreamWriter(@path, false, enc);
@@ -638,7 +638,6 @@ namespace FlashAnzanKyogi
             {
                 StreamReader sr = new StreamReader(path);
                 int cnt = 0;
-                int printCnt = 0;
                 while (sr.Peek() != -1)
                 {
                     string rstr = sr.ReadLine();
@@ -646,7 +645,6 @@ namespace FlashAnzanKyogi
                     if (cnt != indexnum)
                     {
                         exmInfo = exmInfo + record[0] + "," + record[1] + "," + record[2] + "," + record[3] + "," + record[4] + "," + record[5] + "\n";
-                        printCnt++;
                     }
                     cnt++;
                 }

@@ -202,7 +202,6 @@ namespace FlashAnzanKyogi
             new System.Threading.Thread(delegate ()
             {
                 WriteLog("PreJIT(): Thread Begin");
-                var startTime = DateTime.Now;
                 var flags = BindingFlags.Instance
                     | BindingFlags.Static
                     | BindingFlags.Public
@@ -216,7 +215,6 @@ namespace FlashAnzanKyogi
                         RuntimeHelpers.PrepareMethod(method.MethodHandle);
                     }
                 }
-                var time = (DateTime.Now - startTime).TotalMilliseconds;
                 WriteLog("PreJIT(): Thread End");
             })
             { // ここから System.Threading.Threadコンストラクタの引数

@@ -32,9 +32,6 @@ namespace FlashAnzanKyogi
             // UI・コンポーネントを初期化
             InitializeComponent();
             
-            // WindowsのOSバージョンを取得
-            string winversion = Environment.OSVersion.ToString();
-            
             // サウンドシステムの初期化
             try
             {

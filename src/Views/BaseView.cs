@@ -174,7 +174,6 @@ namespace FlashAnzanKyogi.Views
                     result = "不合格";
                 }
 
-                String method = info.method.ToString();
                 // int.Parse throws on a null or non-numeric resCnt, so the nullable column never
                 // receives null from here.
                 cellData.Add(new PassCellData() { exmLevel = info.exmLevel, exmDay = info.exmDay.ToString(), result = result, resCnt = int.Parse(info.resCnt) });

@@ -235,7 +235,6 @@ namespace FlashAnzanKyogi.Views
                 button.IsEnabled = true;
             }
             button.IsEnabled = true;
-            button.IsEnabled = true;
         }
     }
 }

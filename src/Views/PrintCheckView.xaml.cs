@@ -118,7 +118,6 @@ namespace FlashAnzanKyogi.Views
             // only in that case.
             if (!RegistedManager.Instance.isSelect)
             {
-                List<RegistedInfo> infos = RegistedManager.Instance.ExamInfos.FindAll(x => x.result == 1);
                 label_print_count_dan.Content = "段位 " + danCount.ToString() + "人";
                 label_print_count_kyu.Content = "級位 " + kyuCount.ToString() + "人";
             }
@@ -391,32 +390,26 @@ namespace FlashAnzanKyogi.Views
 			string birthday, string num, string todouhuken)
 		{
 			PrintCertificateView certificate = new PrintCertificateView();
-            FontFamily font1 = new FontFamily(fontF[0]);
-            FontFamily font2 = new FontFamily(fontF[1]);
-            FontFamily font3 = new FontFamily(fontF[2]);
-            FontFamily font4 = new FontFamily(fontF[3]);
-            FontFamily font5 = new FontFamily(fontF[4]);
-            FontFamily font6 = new FontFamily(fontF[5]);
             // Left margin is -W and top is H, and the bottom keeps the label in a 300-unit band.
             // With W=600 and H=200 this gives (-600, 200, 0, 100).
             certificate.label_level.Margin = new Thickness(-fontW[0], fontH[0], 0, 300 - fontH[0]);
             certificate.label_level.FontSize = fontS[0];
-            certificate.label_level.FontFamily = font1;
+            certificate.label_level.FontFamily = new FontFamily(fontF[0]);
             certificate.label_name.Margin = new Thickness(-fontW[1], fontH[1], 0, 300 - fontH[1]);
             certificate.label_name.FontSize = fontS[1];
-            certificate.label_name.FontFamily = font2;
+            certificate.label_name.FontFamily = new FontFamily(fontF[1]);
             certificate.label_birth.Margin = new Thickness(-fontW[2], fontH[2], 0, 300 - fontH[2]);
             certificate.label_birth.FontSize = fontS[2];
-            certificate.label_birth.FontFamily = font3;
+            certificate.label_birth.FontFamily = new FontFamily(fontF[2]);
             certificate.label_date.Margin = new Thickness(-fontW[3], fontH[3], 0, 300 - fontH[3]);
             certificate.label_date.FontSize = fontS[3];
-            certificate.label_date.FontFamily = font4;
+            certificate.label_date.FontFamily = new FontFamily(fontF[3]);
             certificate.label_num.Margin = new Thickness(-fontW[4], fontH[4], 0, 300 - fontH[4]);
             certificate.label_num.FontSize = fontS[4];
-            certificate.label_num.FontFamily = font5;
+            certificate.label_num.FontFamily = new FontFamily(fontF[4]);
             certificate.label_todouhuken.Margin = new Thickness(-fontW[5], fontH[5], 0, 300 - fontH[5]);
             certificate.label_todouhuken.FontSize = fontS[5];
-            certificate.label_todouhuken.FontFamily = font6;
+            certificate.label_todouhuken.FontFamily = new FontFamily(fontF[5]);
 
 
             // When Check_Print is set, the number and prefecture are hidden even though they still
@@ -643,7 +636,7 @@ namespace FlashAnzanKyogi.Views
 					MessageBox.Show("縦位置が空白です。", "注意");
 					return false;
 				}
-				var textBox = (this.FindName("text_size" + (i + 1)) as TextBox);
+				var textBox = this.FindName("text_size" + (i + 1)) as TextBox;
 				if (textBox.Text == "")
 				{
 					MessageBox.Show("文字の大きさが空白です。", "注意");

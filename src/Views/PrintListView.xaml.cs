@@ -23,7 +23,6 @@ namespace FlashAnzanKyogi.Views
         int startID;
 
         public PrintListView()
-            : base()
         {
             InitializeComponent();
             display();
@@ -81,7 +80,7 @@ namespace FlashAnzanKyogi.Views
 
                 // An end ID of 60 gives page 2.
                 decimal div = RegistedManager.Instance.printEndID / 30;
-                label_title5.Content = (Math.Ceiling(div)).ToString() + "/" + maxCnt.ToString();
+                label_title5.Content = Math.Ceiling(div).ToString() + "/" + maxCnt.ToString();
             }
         }
 
@@ -103,7 +102,7 @@ namespace FlashAnzanKyogi.Views
             Sizechange();
 
             decimal div = RegistedManager.Instance.printEndID / 30;
-            label_title5.Content = (Math.Ceiling(div)).ToString() + "/" + maxCnt.ToString();
+            label_title5.Content = Math.Ceiling(div).ToString() + "/" + maxCnt.ToString();
         }
 
         private void Button_end_Click(object sender, RoutedEventArgs e)
@@ -247,7 +246,6 @@ namespace FlashAnzanKyogi.Views
 
             grid_list.ItemsSource = cellinfos2;
 
-            label_title3.Content = nowDate;
             label_title3.Content = nowDate;
 
             grid_list.CanUserResizeColumns = false;

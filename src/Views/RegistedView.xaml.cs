@@ -101,7 +101,6 @@ namespace FlashAnzanKyogi.Views
             // 修正
             if (RegistedManager.Instance.isSelect)
             {
-                string exlevel = RegistedManager.Instance.GetLevel();
                 string lastday = RegistedManager.Instance.GetLastDay();
                 // An edit keeps the stored last day, while a new registration passes "". A false
                 // result means the person is already registered.

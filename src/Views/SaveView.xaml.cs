@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Ports;
 using System.Linq;
 using System.Text;
 using System.Windows;
@@ -11,7 +10,6 @@ namespace FlashAnzanKyogi.Views
 {
     public partial class SaveView : BaseView
     {
-        private const int MAX_SERIAL_QUESTIONS = 30;
         public SaveView()
         {
             InitializeComponent();
@@ -122,7 +120,7 @@ namespace FlashAnzanKyogi.Views
             string copyTarget = currentPath + fileName;
 
             System.Windows.Forms.OpenFileDialog openFileDialog = new System.Windows.Forms.OpenFileDialog();
-            openFileDialog.Filter = ("iniファイル|*.ini");
+            openFileDialog.Filter = "iniファイル|*.ini";
             System.Windows.Forms.DialogResult result = openFileDialog.ShowDialog();
 
             if (result == System.Windows.Forms.DialogResult.OK)
@@ -187,8 +185,7 @@ namespace FlashAnzanKyogi.Views
                         StreamReader srReadBefore = new StreamReader(copyTarget);
                         while (srReadBefore.Peek() != -1)
                         {
-                            string ss = srReadBefore.ReadLine();
-                            examData.Add(ss);
+                            examData.Add(srReadBefore.ReadLine());
                         }
                         srReadBefore.Close();
 
