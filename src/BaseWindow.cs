@@ -15,7 +15,6 @@ namespace FlashAnzanKyogi
     /// </summary>
     public class BaseWindow : Window
     {
-        ////// ログ出力for リリース前日7/12 ここから //////
         protected void WriteLog(string log)
         {
             if (FA_Certificate_Print.Properties.Settings.Default.OutputLog)
@@ -25,7 +24,6 @@ namespace FlashAnzanKyogi
                 logLines.Add("");
             }
         }
-        ////// ログ出力for リリース前日7/12 ここまで //////
 
         [DllImport("gdi32.dll")]
         static extern int GetDeviceCaps(IntPtr hdc, int nIndex);

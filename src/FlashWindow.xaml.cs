@@ -32,7 +32,7 @@ namespace FlashAnzanKyogi
       
         private static bool isInput = false;
 
-        /* 各画面に繊維した時にBackgroundを認識させる
+        /* 各画面に遷移した時にBackgroundを認識させる
            毎回  this.Background = xxxView.Background; */
         public void GoToPassView()
         {

@@ -239,7 +239,6 @@ namespace FlashAnzanKyogi.Views
             #endregion
         }
 
-        // 追加
         public void SetResDataGrid(ref DataGrid dg, int nameWidth, int birthWidth, int levelWidth, int resultWidth, int rowHeight, ref List<RegistedInfo> registedInfos)
         {
             #region DataGridSetting
@@ -283,7 +282,6 @@ namespace FlashAnzanKyogi.Views
         }
     }   
     
-    // 追加
     public class CellData
     {
         public string name { set; get; }
